@@ -1,4 +1,5 @@
 using System;
+using Autodesk.Http;
 using Autodesk.Http.DevPortal;
 using Autodesk.Http.Fluent;
 using Autodesk.Http.Pipeline;

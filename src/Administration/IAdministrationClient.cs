@@ -1,5 +1,6 @@
 using Autodesk.Http.Fluent;
 using ParametersServiceDB.Administration.Entities;
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -8,7 +9,7 @@ namespace ParametersServiceDB.Administration
     /// <summary>
     /// AdministrationClient Interface that performs asynchronous REST calls.
     /// </summary>
-    public interface IAdministrationClient
+    public interface IAdministrationClient : IDisposable
     {
         /// <summary>
         /// Get Account details for a valid Account ID

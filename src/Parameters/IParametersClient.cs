@@ -1,5 +1,6 @@
 using Autodesk.Http.Fluent;
 using ParametersServiceDB.Parameters.Entities;
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -9,7 +10,7 @@ namespace ParametersServiceDB.Parameters
     /// <summary>
     /// ParametersClient Interface that performs asynchronous REST calls.
     /// </summary>
-    public interface IParametersClient
+    public interface IParametersClient : IDisposable
     {
         /// <summary>
         /// Returns the multi-lingual Schema for the specified Parameter (based on Schema name), including the Spec and/or Metadata information (if available)

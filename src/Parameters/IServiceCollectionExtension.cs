@@ -67,7 +67,7 @@ public static class IServiceCollectionExtension
 		RestClientOptions restClientOptions,
 		PipelineOptions oauthOptions,
 		int retries,
-		CircuitBreaker.CircuitBreakerConfig breakerConfig,
+		Autodesk.Http.CircuitBreaker.CircuitBreakerConfig breakerConfig,
 		bool addRetryAfterSupport)
 	{
 		// Retry is enabled only for a positive retry count; zero or negative disables it and keeps

@@ -1,3 +1,4 @@
+using Autodesk.Http;
 using Autodesk.Http.DevPortal;
 using Autodesk.Http.Fluent;
 using Autodesk.Http.Pipeline;
