@@ -147,7 +147,7 @@ namespace Autodesk.Http.Fluent.Implementation
         /// </summary>
         public async Task<JsonResponse<T>> GetResponseAsync<T>(CancellationToken cancel)
         {
-            IRequestSigner signer = _options.Authorization?.CustomSigner;
+            IRequestSigner signer = _options.Authorization.CustomSigner;
             HttpResponseMessage response = await SendAsync(signer, cancel).ConfigureAwait(false);
             if (response.StatusCode == HttpStatusCode.Unauthorized && signer != null)
             {
