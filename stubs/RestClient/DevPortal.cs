@@ -30,8 +30,7 @@ namespace Autodesk.Http.DevPortal
             {
                 Name = name,
                 CircuitBreaker = breakerConfig,
-                Retry = new RetryOptions { Enabled = retry, RetryAfter = retryAfter },
-                RestClientOptions = new RestClientOptions()
+                Retry = new RetryOptions { Enabled = retry, RetryAfter = retryAfter }
             };
         }
     }
