@@ -55,9 +55,9 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInCategory : long
     {
-        OST_Walls = -2000011,
-        OST_Doors = -2000023,
-        OST_Windows = -2000014
+        Walls = 1,
+        Doors = 2,
+        Windows = 3
     }
 
     public record ElementId(long Value)
@@ -74,9 +74,9 @@ namespace Autodesk.Revit.DB
     {
         private static readonly Dictionary<string, BuiltInCategory> builtIn = new Dictionary<string, BuiltInCategory>
         {
-            ["category:walls-1.0.0"] = BuiltInCategory.OST_Walls,
-            ["category:doors-1.0.0"] = BuiltInCategory.OST_Doors,
-            ["category:windows-1.0.0"] = BuiltInCategory.OST_Windows
+            ["category:walls-1.0.0"] = BuiltInCategory.Walls,
+            ["category:doors-1.0.0"] = BuiltInCategory.Doors,
+            ["category:windows-1.0.0"] = BuiltInCategory.Windows
         };
 
         public static bool IsBuiltInCategory(ForgeTypeId typeId) => builtIn.ContainsKey(typeId.TypeId ?? string.Empty);

@@ -60,7 +60,7 @@ public class AddInTests : IClassFixture<ServiceFixture>
     {
         // The 32-character account id only finds the collection once it has been given dashes.
         ParameterDownloadOptions a = server.GetBindings(new ForgeTypeId(ParameterA)).Value;
-        Assert.Equal(new[] { new ElementId(BuiltInCategory.OST_Walls) }, a.Categories);
+        Assert.Equal(new[] { new ElementId(BuiltInCategory.Walls) }, a.Categories);
         Assert.True(a.IsInstance);
         Assert.True(a.Visible);
         Assert.Equal(new ForgeTypeId("group:identityData-1.0.0"), a.GroupTypeId);
