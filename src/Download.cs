@@ -148,7 +148,11 @@ namespace ParametersServiceDB
 				string accountId = GetOwnerAccountId(typeId);
 				JsonResponse<ParametersPage> response = await client.ListParameters(accountId, accountId, null, null, new List<string>() { typeId }, CancellationToken.None);
 				// Only the first result is used, since the listing is filtered to this single type
-				// id.
+				// id; an empty listing means the parameter is not found.
+				if (response.Body.Results.Count == 0)
+				{
+					return new DownloadResult<DownloadOptions>() { Status = DownloadStatus.NotFound };
+				}
 				Parameter param = response.Body.Results[0];
 				Metadata? categoriesMD = FindMetadata(param.Metadata, "categories");
 				Metadata? instanceMD = FindMetadata(param.Metadata, "instanceTypeAssociation");

@@ -11,18 +11,19 @@ namespace ParametersServiceDB.Parameters
     public class ResourceNotFoundException : ParametersException
     {
         /// <summary>
-        /// Inherits the 400 default status from ParametersException.
+        /// Constructors without a status code carry 404 NotFound.
         /// </summary>
         public ResourceNotFoundException()
+            : base(HttpStatusCode.NotFound, null)
         {
         }
         public ResourceNotFoundException(string message)
-            : base(message)
+            : base(HttpStatusCode.NotFound, message)
         {
         }
 
         public ResourceNotFoundException(string message, Exception innerException)
-            : base(message, innerException)
+            : base(HttpStatusCode.NotFound, message, innerException)
         {
         }
 

@@ -70,6 +70,8 @@ public class AddInTests : IClassFixture<ServiceFixture>
         Assert.False(b.IsInstance);
         Assert.False(b.Visible);
         Assert.Equal(new ForgeTypeId(), b.GroupTypeId);
+
+        Assert.Equal(ParameterDownloadStatus.ResourceNotFound, server.GetBindings(new ForgeTypeId(ParameterA + "x")).Status);
     }
 
     [Fact]
