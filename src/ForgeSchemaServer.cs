@@ -173,10 +173,10 @@ namespace ParametersServiceDB
 			{
 				// Only built-in categories are kept; other ids are silently dropped from the
 				// binding set.
-				ForgeTypeId uuid = new ForgeTypeId(category);
-				if (Category.IsBuiltInCategory(uuid))
+				ForgeTypeId categoryTypeId = new ForgeTypeId(category);
+				if (Category.IsBuiltInCategory(categoryTypeId))
 				{
-					categories.Add(new ElementId(Category.GetBuiltInCategory(uuid)));
+					categories.Add(new ElementId(Category.GetBuiltInCategory(categoryTypeId)));
 				}
 			}
 
