@@ -19,8 +19,7 @@ namespace ParametersServiceDB
 			try
 			{
 				JsonResponse<JObject> response = await client.GetSchema(typeId, CancellationToken.None);
-				string result = response.Body.ToString();
-				return new DownloadResult<string>() { Result = result };
+				return new DownloadResult<string>() { Result = response.Body.ToString() };
 			}
 			catch (ArgumentException)
 			{

@@ -60,7 +60,7 @@ namespace ParametersServiceDB.Administration
 
             // Execute REST request
 #pragma warning disable ConfigureAwaitChecker // Calls with ConfigureAwait(false) should be first await in method
-            var response = await _client.BuildRequest("GetAccount")
+            return await _client.BuildRequest("GetAccount")
                .GET
                .AddPathFragment("accounts")
                .AddPathFragment(request.AccountId)
@@ -68,8 +68,6 @@ namespace ParametersServiceDB.Administration
                .WithExceptionOnFailure((msg) => new AdministrationException(msg.StatusCode, msg.ReasonPhrase))
                .GetResponseAsync<Account>(cancel)
                .ConfigureAwait(false);
-
-            return response;
         }
 
         #region IDisposable Support

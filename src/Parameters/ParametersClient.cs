@@ -52,7 +52,7 @@ namespace ParametersServiceDB.Parameters
 
             // Execute REST request
 #pragma warning disable ConfigureAwaitChecker // Calls with ConfigureAwait(false) should be first await in method
-            var response = await _client.BuildRequest("GetSchema")
+            return await _client.BuildRequest("GetSchema")
                .GET
                .AddPathFragment("schemas")
                .AddPathFragment(typeId)
@@ -62,13 +62,10 @@ namespace ParametersServiceDB.Parameters
                {
                    // Failures are run through the same body parser as ListParameters, so schema
                    // errors surface as the same typed exceptions.
-                   var result = await MarshalListParametersException(msg);
-                   return result;
+                   return await MarshalListParametersException(msg);
                })
                .GetResponseAsync<JObject>(cancel)
                .ConfigureAwait(false);
-        
-            return response;
         }
 
         /// <summary>
@@ -82,14 +79,12 @@ namespace ParametersServiceDB.Parameters
         {
             // Packs the loose arguments into a request object so both overloads share one code
             // path.
-            var result = await ListCategories(new ListBindingsRequest
+            return await ListCategories(new ListBindingsRequest
             {
                 Offset = offset,
                 Limit = limit,
                 FilterBindable = filterBindable
             }, cancel).ConfigureAwait(false);
-
-            return result;
         }
 
         /// <summary>
@@ -102,8 +97,7 @@ namespace ParametersServiceDB.Parameters
         {
             // Unlike ListParameters, a failure here maps only the status and reason phrase; the
             // response body is not parsed.
-            var result = await ListBindings<CategoriesPage>("categories", request, cancel);
-            return result;
+            return await ListBindings<CategoriesPage>("categories", request, cancel);
         }
 
         /// <summary>
@@ -115,14 +109,12 @@ namespace ParametersServiceDB.Parameters
         /// <param name="cancel">A CancellationToken to observe. Default no cancellation.</param>
         public async Task<JsonResponse<GroupsPage>> ListGroups(int? offset, int? limit, bool? filterBindable, CancellationToken cancel = default)
         {
-            var result = await ListGroups(new ListBindingsRequest
+            return await ListGroups(new ListBindingsRequest
             {
                 Offset = offset,
                 Limit = limit,
                 FilterBindable = filterBindable
             }, cancel).ConfigureAwait(false);
-
-            return result;
         }
 
         /// <summary>
@@ -133,9 +125,7 @@ namespace ParametersServiceDB.Parameters
         /// <returns></returns>
         public async Task<JsonResponse<GroupsPage>> ListGroups(ListBindingsRequest request, CancellationToken cancel = default)
         {
-            var result = await ListBindings<GroupsPage>("groups", request, cancel);
-
-            return result;
+            return await ListBindings<GroupsPage>("groups", request, cancel);
         }
 
         /// <summary>
@@ -150,7 +140,7 @@ namespace ParametersServiceDB.Parameters
 #pragma warning disable ConfigureAwaitChecker
             // Offset, limit and filter[bindable] are added only when the caller set them, so a
             // null value leaves the server default in place.
-            var response = await _client.BuildRequest("ListCategories")
+            return await _client.BuildRequest("ListCategories")
                .GET
                .AddPathFragment("classifications")
                .AddPathFragment(pathSegment)
@@ -163,8 +153,6 @@ namespace ParametersServiceDB.Parameters
                .WithExceptionOnFailure((msg) => new ParametersException(msg.StatusCode, msg.ReasonPhrase))
                .GetResponseAsync<BindingPage>(cancel)
                .ConfigureAwait(false);
-
-            return response;
         }
 
         /// <summary>
@@ -172,7 +160,7 @@ namespace ParametersServiceDB.Parameters
         /// </summary>
         public async Task<JsonResponse<ParametersPage>> ListParameters(string accountId, string collectionId, int? offset, int? limit, List<string> parameterTypeIds, CancellationToken cancel = default)
         {
-            var result = await ListParameters(new ListParametersRequest
+            return await ListParameters(new ListParametersRequest
             {
                 AccountId = accountId,
                 CollectionId = collectionId,
@@ -180,8 +168,6 @@ namespace ParametersServiceDB.Parameters
                 Limit = limit,
                 ParameterTypeIds = parameterTypeIds
             }, cancel).ConfigureAwait(false);
-
-            return result;
         }
 
         /// <summary>
@@ -205,7 +191,7 @@ namespace ParametersServiceDB.Parameters
 
             // Execute REST request
 #pragma warning disable ConfigureAwaitChecker
-            var response = await _client.BuildRequest("ListParameters")
+            return await _client.BuildRequest("ListParameters")
                .GET
                .AddPathFragment("accounts")
                .AddPathFragment(request.AccountId)
@@ -218,13 +204,10 @@ namespace ParametersServiceDB.Parameters
                .SendingNoBody
                .WithExceptionOnFailure(async (msg) =>
                {
-                   var result = await MarshalListParametersException(msg);
-                   return result;
+                   return await MarshalListParametersException(msg);
                })
                .GetResponseAsync<ParametersPage>(cancel)
                .ConfigureAwait(false);
-
-            return response;
         }
 
         /// <summary>
