@@ -129,7 +129,7 @@ namespace ParametersServiceDB.Parameters
         }
 
         /// <summary>
-        /// This method handles the request list majorCat or groups
+        /// This method handles the request to list categories or groups
         /// </summary>
         private async Task<JsonResponse<BindingPage>> ListBindings<BindingPage>(string pathSegment, ListBindingsRequest request, CancellationToken cancel)
         {
