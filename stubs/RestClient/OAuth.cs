@@ -39,7 +39,7 @@ namespace Autodesk.Http.OAuth.Implementation
             string token = await _tokenProvider(cancel).ConfigureAwait(false);
             if (string.IsNullOrWhiteSpace(token))
             {
-                throw new Autodesk.Http.OAuth.OAuthTokenInvalidException("No access token: the user is not signed in.");
+                throw new OAuthTokenInvalidException("No access token: the user is not signed in.");
             }
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
         }

@@ -31,7 +31,7 @@ app.Use(async (context, next) =>
 {
     if (context.Request.Headers.Authorization != "Bearer " + token)
     {
-        await Error(401, "developerMessage", "The access token is missing or not valid.").ExecuteAsync(context);
+        await Error(StatusCodes.Status401Unauthorized, "developerMessage", "The access token is missing or not valid.").ExecuteAsync(context);
         return;
     }
     await next();
@@ -42,7 +42,7 @@ app.MapGet("/parameters/v1/schemas/{typeId}", (string typeId) =>
     JsonNode? parameter = accounts
         .SelectMany(account => account["collections"]!.AsObject().SelectMany(collection => collection.Value!.AsArray()))
         .FirstOrDefault(candidate => (string?)candidate!["typeId"] == typeId);
-    return parameter is null ? Error(404, "detail", $"No parameter has the type id {typeId}.") : Results.Json(parameter);
+    return parameter is null ? Error(StatusCodes.Status404NotFound, "detail", $"No parameter has the type id {typeId}.") : Results.Json(parameter);
 });
 
 app.MapGet("/parameters/v1/accounts/{account}/collections/{collection}/parameters",
@@ -50,13 +50,13 @@ app.MapGet("/parameters/v1/accounts/{account}/collections/{collection}/parameter
 {
     if (!Guid.TryParseExact(account, "D", out _))
     {
-        return Error(400, "detail", $"The account id {account} is not a UUID with dashes.");
+        return Error(StatusCodes.Status400BadRequest, "detail", $"The account id {account} is not a UUID with dashes.");
     }
     JsonArray? parameters = FindAccount(account)?["collections"]!.AsObject()
         .FirstOrDefault(entry => string.Equals(entry.Key, collection, StringComparison.OrdinalIgnoreCase)).Value?.AsArray();
     if (parameters is null)
     {
-        return Error(404, "detail", $"No collection {collection} in account {account}.");
+        return Error(StatusCodes.Status404NotFound, "detail", $"No collection {collection} in account {account}.");
     }
     string[]? wanted = ids?.Split(',');
     return Page(request, parameters.Where(parameter => wanted is null || wanted.Contains((string?)parameter!["typeId"])), offset, limit);
@@ -72,6 +72,6 @@ foreach (string kind in new[] { "categories", "groups" })
 app.MapGet("/bim360/admin/v1/accounts/{account}", (string account) =>
     FindAccount(account) is JsonObject found
         ? Results.Json(new JsonObject { ["name"] = (string?)found["name"] })
-        : Error(404, "detail", $"No account {account}."));
+        : Error(StatusCodes.Status404NotFound, "detail", $"No account {account}."));
 
 app.Run();
