@@ -210,12 +210,9 @@ namespace ParametersServiceDB
 		{
 			try
 			{
-				DownloadResult<string> result = new DownloadResult<string>();
 				// Account name lookup uses the same owner account derived from the schema id.
-				JsonResponse<Account> dto = await client.GetAccount(GetOwnerAccountId(typeId), CancellationToken.None);
-				result.Result = dto.Body.Name;
-
-				return result;
+				JsonResponse<Account> response = await client.GetAccount(GetOwnerAccountId(typeId), CancellationToken.None);
+				return new DownloadResult<string>() { Result = response.Body.Name };
 			}
 			catch (OAuthTokenInvalidException ex)
 			{
